@@ -55,8 +55,8 @@ public class MainData : BaseData
 	public static double ProgressDistance = 0;
 	public static int ItemNum = 0;
 	/// <summary>
-	/// DropItemTotalNum is never saved; FromDictionary rebuilds it by adding onto the current
-	/// value, so a second load in one session double-counts.
+	/// DropItemTotalNum is never saved; FromDictionary rebuilds it from the item counts on every
+	/// load.
 	/// </summary>
 	public static int DropItemTotalNum = 0;
 	public static int ClearNum = 0;
@@ -215,6 +215,7 @@ public class MainData : BaseData
 			// If the stored value is not a Dictionary<string, object>, the as-cast gives null and
 			// the ContainsKey below throws.
 			DropItemNum = dic [FIELD_NAME_DROP_ITEM_NUM] as System.Collections.Generic.Dictionary<string, System.Object>;
+			DropItemTotalNum = 0;
 			// Only item001 to item050 are counted, matching the 50 slots in FieldItemList; other
 			// keys are kept but not totalled.
 			for (int i = 0; 50 > i; i++) {

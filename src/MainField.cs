@@ -217,7 +217,7 @@ public class MainField : MonoBehaviour
                 switch (mode)
                 {
                     // メインフィールドだけ表示する.
-                    case MainSystem.PageMode.MainField:
+                    case MainSystem.PageMode.Main:
                         switch (MainData.CurrentLastEventState)
                         {
                             case MainData.LastEventState.None:
@@ -352,7 +352,7 @@ public class MainField : MonoBehaviour
         {
             switch (MainSystem.CurrentPageMode)
             {
-                case MainSystem.PageMode.MainField:
+                case MainSystem.PageMode.Main:
                     // A dash needs all four conditions: no scenario window open, tutorial step
                     // past 4, at least one stock, and no dash already running. The last check
                     // keeps a second tap from restarting the dash mid-way.
@@ -476,7 +476,7 @@ public class MainField : MonoBehaviour
         }
         switch (MainSystem.CurrentPageMode)
         {
-            case MainSystem.PageMode.MainField:
+            case MainSystem.PageMode.Main:
                 float vol = 0f;
 
                 if (MainSystem.IsShowScenarioWindow)
@@ -903,7 +903,7 @@ public class MainField : MonoBehaviour
 
         // Only one sparkle exists at a time. The timer counts down only while none is on screen.
         if (mFlareObject == null
-            && MainSystem.CurrentPageMode == MainSystem.PageMode.MainField)
+            && MainSystem.CurrentPageMode == MainSystem.PageMode.Main)
         {
             mFlareTimer -= Time.deltaTime;
             if (mFlareTimer < 0f)

@@ -112,7 +112,7 @@ public class MainSystem : BaseMonoBehaviour {
 	[SerializeField]
 	private GameObject RecommendPanel;
 	[SerializeField]
-	private UiPanelDialogReview _reviewController;
+	private ReviewUIController _reviewController;
 	[SerializeField]
 	private GameObject _messageWindow;
 
@@ -1293,7 +1293,7 @@ public class MainSystem : BaseMonoBehaviour {
 		OnStartScenario ();
 
 		//ストーリーモード改め、あらすじがアクティブだったらストーリー画面から開いた
-		bool flag = UiPanelStories.IsOpen;
+		bool flag = Stories.IsOpen;
 		if (flag)
 		{
 			OnChangePageMode (PageMode.Main);

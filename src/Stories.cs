@@ -11,8 +11,18 @@ public class Stories : MonoBehaviour {
 	
 	[SerializeField]
 	private string[] mTitles;
+
+	private static Stories _instance;
+
+	/// <summary>
+	/// Whether the stories panel is open.
+	/// </summary>
+	public static bool IsOpen {
+		get { return _instance != null && _instance.gameObject.activeInHierarchy; }
+	}
 	
 	void Start () {
+		_instance = this;
 		MainSystem.OnOpenScenario += delegate {
 			reflesh();
 		};
