@@ -19,7 +19,7 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        foreach (Type t in typeof(MainData).Assembly.GetTypes())
+        foreach (Type t in typeof(MainData).Assembly.GetTypes().Concat(typeof(Host).Assembly.GetTypes()))
         {
             if (t != typeof(MainData)) Reset(t);
         }
@@ -44,6 +44,13 @@ public abstract class GameTest : IDisposable
         il.Emit(OpCodes.Call, t.TypeInitializer);
         il.Emit(OpCodes.Ret);
         rerun.Invoke(null, null);
+    }
+
+    /// <summary>Loads a scene with the host's own scene code.</summary>
+    protected static void Load(string scene)
+    {
+        Host.Boot();
+        if (scene != "Splash") PlayerLoop.LoadScene(scene);
     }
 
     public void Dispose()
