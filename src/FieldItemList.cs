@@ -15,6 +15,12 @@ public class FieldItemList : MonoBehaviour {
 
     void Start()
     {
+        // Shown on the Items page only, refreshed as it opens so a newly found item appears.
+        MainSystem.OnChangePageMode += (MainSystem.PageMode mode) =>
+        {
+            gameObject.SetActive(mode == MainSystem.PageMode.Item);
+            if (mode == MainSystem.PageMode.Item) reflesh();
+        };
         reflesh();
     }
 	

@@ -25,7 +25,7 @@ public class UiPanelDialogGetItem : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-	
+		_ButtonClose.onClick.AddListener (CloseDialog);
 	}
 	
 	// Update is called once per frame
