@@ -26,6 +26,10 @@ public class Stories : MonoBehaviour {
 		MainSystem.OnOpenScenario += delegate {
 			reflesh();
 		};
+		// Shown on the Story page only.
+		MainSystem.OnChangePageMode += delegate (MainSystem.PageMode mode) {
+			gameObject.SetActive (mode == MainSystem.PageMode.Story);
+		};
 
 		reflesh ();
 	}
