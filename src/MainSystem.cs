@@ -614,8 +614,9 @@ public class MainSystem : BaseMonoBehaviour {
 					break;
 				case eTwitterComposerResult.DONE:
 					DateTime date = DateTime.Now;
-					// After a completed share, the next share time is set 24 hours ahead.
+					// A completed share is counted, and the next share time is set 24 hours ahead.
 					MainData.DatetimeLastShare = date.AddHours(24d);
+					MainData.ShareNum++;
 					gaV4.LogEvent ("Share", "DoShare", "ShareOnTwitter", 1);
 					break;
 				default:

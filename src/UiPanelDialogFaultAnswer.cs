@@ -65,6 +65,8 @@ public class UiPanelDialogFaultAnswer : MonoBehaviour {
 			});
 		});
 
+		_ButtonClose.onClick.AddListener (CloseDialog);
+
 		reflesh ();
 	}
 

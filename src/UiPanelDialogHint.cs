@@ -63,6 +63,8 @@ public class UiPanelDialogHint : MonoBehaviour {
 			});
 		});
 
+		_ButtonClose.onClick.AddListener (CloseDialog);
+
 		reflesh ();
 	}
 	
