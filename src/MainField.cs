@@ -421,7 +421,7 @@ public class MainField : MonoBehaviour
         // シェアボタンをクリックしたときのイベント登録.
         _ButtonShare.onClick.AddListener(() =>
         {
-            _PanelDialogShareHint.SetActive(true);
+            _PanelDialogShareHint.GetComponent<UiPanelDialogHint>().OpenDialog();
         });
 
         // シェアが終了したときのイベント登録
