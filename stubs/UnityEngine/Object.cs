@@ -83,7 +83,7 @@ namespace UnityEngine
             c.gameObject = this;
             components.Add(c);
             PlayerLoop.components.Add(c);
-            PlayerLoop.AwakePending();
+            PlayerLoop.Awake(c);
             return c;
         }
 

@@ -48,10 +48,13 @@ namespace UnityEngine
         internal static void AwakePending()
         {
             if (holdAwake > 0) return;
-            foreach (Component c in components.ToList())
-            {
-                if (!c.destroyed && c.gameObject.activeInHierarchy && awoken.Add(c)) Call(c, "Awake");
-            }
+            foreach (Component c in components.ToList()) Awake(c);
+        }
+
+        /// <summary>Calls Awake on the component if it is active in the scene and has not had it.</summary>
+        internal static void Awake(Component c)
+        {
+            if (holdAwake == 0 && !c.destroyed && c.gameObject.activeInHierarchy && awoken.Add(c)) Call(c, "Awake");
         }
 
         static bool Runs(Component c) => !c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
