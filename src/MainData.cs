@@ -164,6 +164,7 @@ public class MainData : BaseData
 			{ FIELD_NAME_RESET_NUM, ResetNum },
 			{ FIELD_NAME_PROGRESS_DISTANCE, ProgressDistance },
 			{ FIELD_NAME_ITEM_NUM, ItemNum },
+			{ FIELD_NAME_CURRENT_SOUND_STATE, CurrentSoundState.ToString() },
 			{ FIELD_NAME_CURRENT_LAST_EVENT_STATE, CurrentLastEventState.ToString() },
 			{ FIELD_NAME_NEXT_SACRIFICE_TIME, NextSacrificeTime.ToBinary().ToString() },
 			{ FIELD_NAME_SAVE_TIME, SaveTime.ToBinary().ToString() },
@@ -226,6 +227,7 @@ public class MainData : BaseData
 			}
 		}
 		// 日付型は個別で取得
+		CurrentSoundState = (SoundState)Enum.Parse (typeof(SoundState), DictionaryUtil.GetDictionaryStringValue (dic, FIELD_NAME_CURRENT_SOUND_STATE, SoundState.On.ToString ()));
 		CurrentLastEventState = (LastEventState)Enum.Parse (typeof(LastEventState), DictionaryUtil.GetDictionaryStringValue (dic, FIELD_NAME_CURRENT_LAST_EVENT_STATE, LastEventState.None.ToString ()));
 		// With no stored value, NextSacrificeTime keeps its initial value rather than being reset.
 		string nextTimeStr = DictionaryUtil.GetDictionaryStringValue (dic, FIELD_NAME_NEXT_SACRIFICE_TIME, string.Empty);

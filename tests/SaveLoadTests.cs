@@ -12,7 +12,7 @@ public class SaveLoadTests : GameTest
         MainData.ProgressDistance = 12345.678; MainData.ItemNum = 4; MainData.ClearNum = 1; MainData.ReviewState = 0;
         MainData.ShareNum = 2; MainData.ShareImageNo = 3; MainData.SacrificeNum = 6; MainData.SacrificeFakeStockNum = 1;
         MainData.IsNotification = false; MainData.IsNotificationDaytime = true;
-        MainData.CurrentLastEventState = MainData.LastEventState.Rebirth;
+        MainData.CurrentLastEventState = MainData.LastEventState.Rebirth; MainData.CurrentSoundState = MainData.SoundState.Off;
         var next = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Local);
         var share = new DateTime(2026, 2, 3, 4, 5, 6, DateTimeKind.Local);
         MainData.NextSacrificeTime = next; MainData.DatetimeLastShare = share;
@@ -29,7 +29,7 @@ public class SaveLoadTests : GameTest
             MainData.ReviewState, MainData.ShareNum, MainData.ShareImageNo, MainData.SacrificeNum, MainData.SacrificeFakeStockNum));
         Assert.False(MainData.IsNotification);
         Assert.True(MainData.IsNotificationDaytime);
-        Assert.Equal(MainData.LastEventState.Rebirth, MainData.CurrentLastEventState);
+        Assert.Equal((MainData.LastEventState.Rebirth, MainData.SoundState.Off), (MainData.CurrentLastEventState, MainData.CurrentSoundState));
         Assert.Equal((next, share, saved), (MainData.NextSacrificeTime, MainData.DatetimeLastShare, MainData.SaveTime));
         Assert.Equal((2, 1, 0), (MainData.GetDropItemNum(3), MainData.GetDropItemNum("item010"), MainData.GetDropItemNum(4)));
 
