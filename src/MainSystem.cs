@@ -1374,6 +1374,9 @@ public class MainSystem : BaseMonoBehaviour {
 		//シナリオ番号を進めて、以下を実行
 		MainData.ScenarioNo++;
 		OnOpenScenario ();
+		// OnEndScenario clears the window flag and re-enables buttons, so it runs before the
+		// branches below, which may lock them again.
+		OnEndScenario ();
 		// Reaching scenario 3 starts the first tutorial if the tutorial chain is unfinished, and
 		// keeps the window flag set so page buttons stay locked.
 		if ( MainData.ScenarioNo == 3)
@@ -1400,10 +1403,6 @@ public class MainSystem : BaseMonoBehaviour {
 			_isShowScenarioWindow = false;
 			ButtonEnabled (true);
 		}
-
-		// OnEndScenario clears the window flag and re-enables buttons, so it overrides the locking
-		// done in the scenario-3 branch just above.
-		OnEndScenario ();
 
 		MainData.SaveData ();
 	}

@@ -119,6 +119,7 @@ public class PagesTests : GameTest
         Start(1, 2);
         Host.Wait(0.1f);
         Assert.Equal(3, MainData.ScenarioNo);
+        Assert.False(Host.Click("ButtonClick")); // the panel keeps the pages locked
         Host.Click("ButtonTutorial01");
         Assert.Equal(2, MainData.TutorialNo);
         Assert.False(Shown("PanelTutorial01(Clone)"));
