@@ -22,11 +22,15 @@ public class FeedbackUIController : MonoBehaviour
 
 	void Start ()
 	{
-		// The positive button always opens _urlAndroid, even on iOS.
+		// The positive button opens _urlIOS on iOS and _urlAndroid elsewhere.
 		_ButtonPositive.onClick.AddListener (
 			() => {
 				MainData.ReviewState = 1;
+#if UNITY_IOS
+				Application.OpenURL(_urlIOS);
+#else
 				Application.OpenURL(_urlAndroid);
+#endif
 			});
 
 		_ButtonNegative.onClick.AddListener (

@@ -26,7 +26,11 @@ public class ReviewUIController : MonoBehaviour {
             MainData.ReviewState = 1;
 
             // ストアのURLに遷移する
+#if UNITY_IOS
+            Application.OpenURL(_urlIOS);
+#else
             Application.OpenURL(_urlAndroid);
+#endif
         });
         _ButtonNegative.onClick.AddListener(() => {
             // 状態を保存する
