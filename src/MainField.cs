@@ -680,6 +680,7 @@ public class MainField : MonoBehaviour
         if (MainData.ScenarioNo < 3)
         {
             // チュートリアルの次まではゲージ出さない.
+            return result;
         }
         else if (MainData.ScenarioNo < 25)
         {
@@ -691,8 +692,8 @@ public class MainField : MonoBehaviour
         }
 
         // The marker position as a 0..1 fraction between the previous and current stage points.
-        // Progress 950 between 900 and 1000 gives 0.5. For ScenarioNo below 3 both bounds stay 0,
-        // so the division is by zero.
+        // Progress 950 between 900 and 1000 gives 0.5. For ScenarioNo below 3 the marker stays at
+        // the start.
         result = (float)(MainData.ProgressDistance - goal_d1) / (float)(goal_d2 - goal_d1);
 
         return result;

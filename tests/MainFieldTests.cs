@@ -61,6 +61,13 @@ public class MainFieldTests : GameTest
     }
 
     [Fact]
+    public void BeforeStage3TheGaugeMarkerStaysAtItsStart()
+    {
+        StartMain(1, 0);
+        Assert.Equal(0f, MarkerY);
+    }
+
+    [Fact]
     public void ReachingTheStagePointPlaysTheNextScenario()
     {
         StartMain(5, 16.99);
