@@ -89,7 +89,7 @@ public class BaseMonoBehaviour : MonoBehaviour {
 
         // インストールカウント
         if (MainData.CountBoot == 0) {
-            SendInstallCount();
+            StartCoroutine(CoSendInstallCount());
         }
         MainData.CountBoot += 1;
         if (this.gaV4 != null)

@@ -32,4 +32,13 @@ public class BootTests : GameTest
         Host.Quit();
         Assert.True(File.Exists(Application.persistentDataPath + "/main.dat"));
     }
+
+    [Fact]
+    public void TheFirstStartSendsTheInstallCountInTheBackground()
+    {
+        Load("Splash");
+        Host.Wait(0.1f);
+        Assert.Contains("WWW: http://203.0.113.10/app/idcount/lunch.php?appid=", Output.ToString());
+        Assert.DoesNotContain("OpenURL", Output.ToString());
+    }
 }
