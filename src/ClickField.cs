@@ -148,6 +148,7 @@ public class ClickField : MonoBehaviour {
                 MainData.SacrificeNum += 1;
 
                 // プレイヤー集める
+                refleshPagusList();
                 foreach (GameObject obj in _clickPugs)
                 {
 
@@ -201,6 +202,7 @@ public class ClickField : MonoBehaviour {
                 _sacrificeTime = 0.0f;
 
                 // プレイヤー集める
+                refleshPagusList();
                 foreach (GameObject obj in _clickPugs) {
 
                     Pagu p = obj.GetComponent<Pagu>();
@@ -331,6 +333,7 @@ public class ClickField : MonoBehaviour {
                             _sacrificeTime = 0.0f;
 
                             // プレイヤーを元に戻す
+                            refleshPagusList();
                             for (int pagus = 0; pagus < _clickPugs.Count; pagus++)
                             {
                                 Pagu p = _clickPugs[pagus].GetComponent<Pagu>();
@@ -478,7 +481,8 @@ public class ClickField : MonoBehaviour {
     }
 
     /// <summary>
-    /// Same null sweep as in Update, but on every page. The length is tracked by hand because each
+    /// Same null sweep as in Update, but on every page, and before the creatures are gathered or
+    /// sent back. The length is tracked by hand because each
     /// removal shifts later entries down.
     /// </summary>
     private void refleshPagusList() {

@@ -101,15 +101,22 @@ public class ClickFieldTests : GameTest
     [Fact]
     public void TheStockedSacrificeUsesAStockThenTheBuyButtonOpensThePurchasePage()
     {
+        UnityEngine.Random.source = new System.Random(5);
         OpenClickPage(1, 1, DateTime.Now.AddDays(1));
+        Host.Wait(30f);
         Assert.False(Shown("ButtonPurchaseDoll"));
+        GameObject pagu = ClickField.ClickPugs[0];
+        TapOn(pagu);
+        while (pagu != null) Host.Wait(1f / 30f); // the click comes between its removal and the next sweep
         Assert.True(Host.Click("ButtonSacrificeFake"));
 
         Assert.Equal((0, 1), (MainData.SacrificeFakeStockNum, MainData.SacrificeNum));
         Assert.True(ClickField.IsSacrificeMode && Shown("SacrificeFake(Clone)"));
         Assert.Contains("\"sacrifice_fake_num\":0", SaveFile());
 
-        Host.Wait(5.2f);
+        Host.Wait(118f / 30f);
+        TapOn(ClickField.ClickPugs[0]); // removed in the frame before the sacrifice ends
+        Host.Wait(1.3f);
         Assert.False(Shown("ButtonSacrificeFake"));
         Assert.Equal("0", GameObject.Find("TextSacrificeFakeBadge").GetComponent<Text>().text);
         Assert.True(Host.Click("ButtonPurchaseDoll"));

@@ -87,9 +87,12 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        /// <summary>As in Unity, a destroyed object's components can no longer be reached.</summary>
+        public T GetComponent<T>() => Alive().components.OfType<T>().FirstOrDefault();
 
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
+        public Component GetComponent(string type) => Alive().components.FirstOrDefault(c => c.GetType().Name == type);
+
+        GameObject Alive() => destroyed ? throw new InvalidOperationException("The object of type 'GameObject' has been destroyed but you are still trying to access it.") : this;
 
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
 
