@@ -82,6 +82,9 @@ public class AdMobManager : MonoBehaviour {
 #else
         bannerId = _androidBannerTopId;
 #endif
+        if (this._bannerTop != null) {
+            this._bannerTop.Destroy();
+        }
 
         this._bannerTop = new BannerView(bannerId, AdSize.Banner, AdPosition.Top);
         AdRequest request = new AdRequest.Builder().Build();

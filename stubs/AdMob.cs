@@ -32,6 +32,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request) => UnityEngine.PlayerLoop.Log("AdMob: banner " + position + " " + id + " loaded");
         public void Hide() => UnityEngine.PlayerLoop.Log("AdMob: banner " + position + " hidden");
+        public void Destroy() => UnityEngine.PlayerLoop.Log("AdMob: banner " + position + " destroyed");
     }
 
     public sealed class InterstitialAd

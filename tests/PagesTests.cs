@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -52,6 +53,11 @@ public class PagesTests : GameTest
         Assert.True(Shown("Blind"));
         Host.Wait(0.4f);
         Assert.False(Shown("Blind"));
+
+        Host.Click("ButtonMain");
+        Host.Click("ButtonClick"); // each visit to the Click page loads a top banner in place of the last
+        string[] lines = Output.ToString().Split('\n');
+        Assert.Equal((3, 2), (lines.Count(l => l.StartsWith("AdMob: banner Top") && l.EndsWith("loaded")), lines.Count(l => l == "AdMob: banner Top destroyed")));
     }
 
     [Fact]
