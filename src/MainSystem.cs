@@ -809,9 +809,9 @@ public class MainSystem : BaseMonoBehaviour {
 			else
 			{
 				mBlind.GetComponent<BlindController> ().SpriteEye.color = new Color ( 1f, 1f, 1f, 0f );
-				// In the second half, alpha 1 - 2t hits 0 at one second; the window is left after
-				// that point.
-				mBlind.GetComponent<BlindController> ().SpriteBg.color = new Color ( 0f, 0f, 0f, 1f - (mBlindTime * 2f / 1f) );
+				// In the second half, alpha 1 - 2(t - 0.5) hits 0 at one second; the window is left
+				// after that point.
+				mBlind.GetComponent<BlindController> ().SpriteBg.color = new Color ( 0f, 0f, 0f, 1f - ((mBlindTime - 0.5f) * 2f / 1f) );
 			}
 			mBlindTime += Time.deltaTime;
 		}

@@ -49,7 +49,7 @@ public class PagesTests : GameTest
         Assert.Equal(1f, blind.SpriteBg.color.a);
         Host.Wait(0.4f);
         Assert.Equal(0f, blind.SpriteEye.color.a);
-        Assert.InRange(blind.SpriteBg.color.a, -0.6f, 0f);
+        Assert.InRange(blind.SpriteBg.color.a, 0.4f, 0.8f);
         Assert.True(Shown("Blind"));
         Host.Wait(0.4f);
         Assert.False(Shown("Blind"));
