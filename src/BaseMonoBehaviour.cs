@@ -50,7 +50,8 @@ public class BaseMonoBehaviour : MonoBehaviour {
         yield return www;
 
         if (www.error == null) {
-            int networkId = int.Parse(www.text);
+            int networkId;
+            int.TryParse(www.text, out networkId);
             switch (networkId) {
                 case 1:
                     _currentAdNetwork = AdNetwork.Nend;
@@ -72,7 +73,11 @@ public class BaseMonoBehaviour : MonoBehaviour {
 
     public virtual void OnApplicationPause(bool pause)
     {
-        this.gaV4.StartSession();
+        if (pause) {
+            this.gaV4.StopSession();
+        } else {
+            this.gaV4.StartSession();
+        }
     }
 
     public void Awake()
