@@ -482,8 +482,7 @@ public class ClickField : MonoBehaviour {
 
     /// <summary>
     /// Same null sweep as in Update, but on every page, and before the creatures are gathered or
-    /// sent back. The length is tracked by hand because each
-    /// removal shifts later entries down.
+    /// sent back. The length is tracked by hand because each removal shifts later entries down.
     /// </summary>
     private void refleshPagusList() {
         int paguListLength = _clickPugs.Count;
