@@ -250,7 +250,7 @@ public class Flare : MonoBehaviour {
 
     public void setColor( int r, int g, int b, int a  )
     {
-        mColor = new Color( (float)(r/255.0f), (float)(g/255.0f), (float)(b/255.0f), (float)(a/255.0f) );
+        mColor = new Color( r/255.0f, g/255.0f, b/255.0f, a/255.0f );
         setColor( mColor );
     }
 

@@ -717,7 +717,7 @@ public class MainField : MonoBehaviour
         }
         // Linear interpolation from the dash's start to its target. At rate 0.25 with start 900
         // and target 920, progress becomes 905.
-        MainData.ProgressDistance = mDashStartDistance + ((mDashTargetDistance - mDashStartDistance) * (double)rate);
+        MainData.ProgressDistance = mDashStartDistance + ((mDashTargetDistance - mDashStartDistance) * rate);
     }
 
     /// <summary>
@@ -909,7 +909,7 @@ public class MainField : MonoBehaviour
             mFlareTimer -= Time.deltaTime;
             if (mFlareTimer < 0f)
             {
-                mFlareObject = Instantiate(mFlare) as GameObject;
+                mFlareObject = Instantiate(mFlare);
 
                 float y = 1;
                 float x = 1;

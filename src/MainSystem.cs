@@ -1135,7 +1135,7 @@ public class MainSystem : BaseMonoBehaviour {
 
 		// Speed grows 1.2x per scenario past 3: at ScenarioNo 3 the bonus is 0.5 of the base step,
 		// at 8 it is 0.5 * 1.2^5, about 1.24 times the base.
-		autoMoveDistance += autoMoveDistance * 0.5f * Mathf.Pow(1.2f, (float)(MainData.ScenarioNo - 3));
+		autoMoveDistance += autoMoveDistance * 0.5f * Mathf.Pow(1.2f, MainData.ScenarioNo - 3);
 
 		//ドロップしたアイテム数に応じて加算
 		autoMoveDistance += MainData.DropItemTotalNum * 0.01f;
