@@ -82,10 +82,10 @@ public class ClickField : MonoBehaviour {
     /// Creatures on the field. Destroyed entries stay in the list until refleshPagusList() or the
     /// sweep in Update removes them.
     /// </summary>
-    private static List<GameObject> _clickPugs = new List<GameObject>();
-    public static List<GameObject> ClickPugs {
+    private static List<GameObject> _clickPagus = new List<GameObject>();
+    public static List<GameObject> ClickPagus {
         get {
-            return _clickPugs;
+            return _clickPagus;
         }
     }
 
@@ -149,7 +149,7 @@ public class ClickField : MonoBehaviour {
 
                 // プレイヤー集める
                 refleshPagusList();
-                foreach (GameObject obj in _clickPugs)
+                foreach (GameObject obj in _clickPagus)
                 {
 
                     Pagu p = obj.GetComponent<Pagu>();
@@ -203,7 +203,7 @@ public class ClickField : MonoBehaviour {
 
                 // プレイヤー集める
                 refleshPagusList();
-                foreach (GameObject obj in _clickPugs) {
+                foreach (GameObject obj in _clickPagus) {
 
                     Pagu p = obj.GetComponent<Pagu>();
                     if (p.CurrentState != Pagu.State.Sacrifice) {
@@ -254,7 +254,7 @@ public class ClickField : MonoBehaviour {
 
                         // Seeds creatures early in the tutorial. It always adds three at once, so
                         // 2 existing become 5.
-                        if (MainData.TutorialNo < 3 && _clickPugs.Count < 3)
+                        if (MainData.TutorialNo < 3 && _clickPagus.Count < 3)
                         {
                             for (int i = 0; i < 3; i++)
                             {
@@ -334,9 +334,9 @@ public class ClickField : MonoBehaviour {
 
                             // プレイヤーを元に戻す
                             refleshPagusList();
-                            for (int pagus = 0; pagus < _clickPugs.Count; pagus++)
+                            for (int pagus = 0; pagus < _clickPagus.Count; pagus++)
                             {
-                                Pagu p = _clickPugs[pagus].GetComponent<Pagu>();
+                                Pagu p = _clickPagus[pagus].GetComponent<Pagu>();
                                 if (p.CurrentState == Pagu.State.Sacrifice)
                                 {
                                     if (p.CurrentState != Pagu.State.Deth)
@@ -353,17 +353,17 @@ public class ClickField : MonoBehaviour {
                         // Drops destroyed creatures, which Unity reports as null, and pulls any
                         // newly spawned one into the gather. The i-- keeps the index on the entry
                         // that moved up.
-                        for (int i = 0; i < _clickPugs.Count; i++)
+                        for (int i = 0; i < _clickPagus.Count; i++)
                         {
-                            if (_clickPugs[i] == null)
+                            if (_clickPagus[i] == null)
                             {
-                                _clickPugs.RemoveAt(i);
+                                _clickPagus.RemoveAt(i);
                                 i--;
                             }
                             else {
                                 if (_isSacrificeMode)
                                 {
-                                    Pagu p = _clickPugs[i].GetComponent<Pagu>();
+                                    Pagu p = _clickPagus[i].GetComponent<Pagu>();
                                     if (p.CurrentState != Pagu.State.Sacrifice
                                         && p.CurrentState != Pagu.State.Deth)
                                     {
@@ -458,7 +458,7 @@ public class ClickField : MonoBehaviour {
 
             if (!_canSacrifice) {
                 // 動画広告用のボタンを設置
-                if(MainData.TutorialNo == 5 && _clickPugs.Count == 0) {
+                if(MainData.TutorialNo == 5 && _clickPagus.Count == 0) {
                     _ButtonMovie.gameObject.SetActive(true);
                 }
                 else if(MainData.TutorialNo > 5) {
@@ -485,11 +485,11 @@ public class ClickField : MonoBehaviour {
     /// sent back. The length is tracked by hand because each removal shifts later entries down.
     /// </summary>
     private void refleshPagusList() {
-        int paguListLength = _clickPugs.Count;
+        int paguListLength = _clickPagus.Count;
         for(int i=0; i<paguListLength; i++) {
             if(paguListLength <= i) break;
-            if(_clickPugs[i] == null) {
-                _clickPugs.RemoveAt(i);
+            if(_clickPagus[i] == null) {
+                _clickPagus.RemoveAt(i);
                 paguListLength--;
                 i--;
             }
@@ -503,7 +503,7 @@ public class ClickField : MonoBehaviour {
     /// </summary>
     private void createClickPagusRandum() {
         _clickPagusTimer += Time.deltaTime;
-        if (_clickPugs.Count < 5)
+        if (_clickPagus.Count < 5)
         {
             if (_clickPagusTimer > 10f || (_isSacrificeMode && _clickPagusTimer > 0.5f))
             {
@@ -518,7 +518,7 @@ public class ClickField : MonoBehaviour {
 
     /// <summary>
     /// Spawns a creature at a random screen edge, with size 0.3 to 0.5 and state Stay, and adds it
-    /// to _clickPugs.
+    /// to _clickPagus.
     /// </summary>
     private void createClickPagus() {
         // 生成
@@ -566,7 +566,7 @@ public class ClickField : MonoBehaviour {
         Pagu pagu = obj.GetComponent<Pagu>();
         pagu.CurrentState = Pagu.State.Stay;
         // プレイヤーリストに追加
-        _clickPugs.Add(obj);
+        _clickPagus.Add(obj);
     }
 
     private void onClickDownClickField() {

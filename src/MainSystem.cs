@@ -1068,7 +1068,7 @@ public class MainSystem : BaseMonoBehaviour {
 					if (!_isShowScenarioWindow)
 					{
 						//30体倒して、ほかにポーパンがいなくなったら次の犠牲のチュートリアルに移行
-						if (MainData.TutorialNo == 3 && 30 <= MainData.PaguNum &&  ClickField.ClickPugs.Count == 0)
+						if (MainData.TutorialNo == 3 && 30 <= MainData.PaguNum &&  ClickField.ClickPagus.Count == 0)
 						{
 							showTutorial(3);
 						}
@@ -1078,7 +1078,7 @@ public class MainSystem : BaseMonoBehaviour {
 							showTutorial(4);
 						}
 						//500回クリックさせるチュートリアル
-						else if (MainData.TutorialNo == 5 && ClickField.ClickPugs.Count == 0)
+						else if (MainData.TutorialNo == 5 && ClickField.ClickPagus.Count == 0)
 						{
 							showTutorial(5);
 						}

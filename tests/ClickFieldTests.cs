@@ -40,8 +40,8 @@ public class ClickFieldTests : GameTest
         Host.Wait(1f);
 
         Assert.True(Host.Click("ButtonClick"));
-        Assert.Equal(3, ClickField.ClickPugs.Count);
-        GameObject pagu = ClickField.ClickPugs[0];
+        Assert.Equal(3, ClickField.ClickPagus.Count);
+        GameObject pagu = ClickField.ClickPagus[0];
         TapOn(pagu);
         Assert.Equal(Pagu.State.Deth, pagu.GetComponent<Pagu>().CurrentState);
         Assert.Equal("Deth", pagu.GetComponent<Animator>().state);
@@ -54,11 +54,11 @@ public class ClickFieldTests : GameTest
         Host.Wait(0.8f);
         Assert.True(pagu == null);
 
-        Vector3[] before = ClickField.ClickPugs.Select(p => p.transform.position).ToArray();
+        Vector3[] before = ClickField.ClickPagus.Select(p => p.transform.position).ToArray();
         Host.Wait(120f);
-        Assert.Equal(5, ClickField.ClickPugs.Count);
-        Assert.All(ClickField.ClickPugs, p => Assert.Equal(Pagu.State.Move, p.GetComponent<Pagu>().CurrentState));
-        Assert.NotEqual(before[0], ClickField.ClickPugs[0].transform.position);
+        Assert.Equal(5, ClickField.ClickPagus.Count);
+        Assert.All(ClickField.ClickPagus, p => Assert.Equal(Pagu.State.Move, p.GetComponent<Pagu>().CurrentState));
+        Assert.NotEqual(before[0], ClickField.ClickPagus[0].transform.position);
     }
 
     [Fact]
@@ -67,7 +67,7 @@ public class ClickFieldTests : GameTest
         UnityEngine.Random.source = new System.Random(5);
         OpenClickPage(0, 0, new DateTime(2015, 7, 7));
         Host.Wait(30f);
-        GameObject[] there = ClickField.ClickPugs.ToArray();
+        GameObject[] there = ClickField.ClickPagus.ToArray();
         Assert.NotEmpty(there);
         DateTime before = DateTime.Now;
         Assert.True(Host.Click("ButtonSacrifice"));
@@ -80,8 +80,8 @@ public class ClickFieldTests : GameTest
         GameObject offering = GameObject.Find("Sacrifice(Clone)");
 
         Host.Wait(3.5f);
-        Assert.Equal(5, ClickField.ClickPugs.Count);
-        Assert.All(ClickField.ClickPugs.Select(p => p.GetComponent<Pagu>()), p =>
+        Assert.Equal(5, ClickField.ClickPagus.Count);
+        Assert.All(ClickField.ClickPagus.Select(p => p.GetComponent<Pagu>()), p =>
         {
             Assert.Equal(Pagu.State.Sacrifice, p.CurrentState);
             Assert.True(Math.Abs(p.mTargetPosition.x) <= 50f && Math.Abs(p.mTargetPosition.y) <= 50f);
@@ -90,7 +90,7 @@ public class ClickFieldTests : GameTest
 
         Host.Wait(2f);
         Assert.False(ClickField.IsSacrificeMode);
-        Assert.All(ClickField.ClickPugs, p => Assert.Equal(Pagu.State.Move, p.GetComponent<Pagu>().CurrentState));
+        Assert.All(ClickField.ClickPagus, p => Assert.Equal(Pagu.State.Move, p.GetComponent<Pagu>().CurrentState));
         Assert.Equal(-50f, offering.transform.position.y, 2);
         Assert.Equal("Lost", offering.GetComponent<Animator>().state);
         Assert.False(Shown("ButtonSacrifice"));
@@ -105,7 +105,7 @@ public class ClickFieldTests : GameTest
         OpenClickPage(1, 1, DateTime.Now.AddDays(1));
         Host.Wait(30f);
         Assert.False(Shown("ButtonPurchaseDoll"));
-        GameObject pagu = ClickField.ClickPugs[0];
+        GameObject pagu = ClickField.ClickPagus[0];
         TapOn(pagu);
         while (pagu != null) Host.Wait(1f / 30f); // the click comes between its removal and the next sweep
         Assert.True(Host.Click("ButtonSacrificeFake"));
@@ -115,7 +115,7 @@ public class ClickFieldTests : GameTest
         Assert.Contains("\"sacrifice_fake_num\":0", SaveFile());
 
         Host.Wait(118f / 30f);
-        TapOn(ClickField.ClickPugs[0]); // removed in the frame before the sacrifice ends
+        TapOn(ClickField.ClickPagus[0]); // removed in the frame before the sacrifice ends
         Host.Wait(1.3f);
         Assert.False(Shown("ButtonSacrificeFake"));
         Assert.Equal("0", GameObject.Find("TextSacrificeFakeBadge").GetComponent<Text>().text);
@@ -207,7 +207,7 @@ public class ClickFieldTests : GameTest
         Load("Main");
         Host.Wait(1f);
         Assert.True(Host.Click("ButtonClick"));
-        GameObject pagu = ClickField.ClickPugs[0];
+        GameObject pagu = ClickField.ClickPagus[0];
         TapOn(pagu);
         Host.Wait(0.4f);
         Assert.Equal(10, MainData.PaguNum);
