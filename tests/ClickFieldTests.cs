@@ -21,8 +21,6 @@ public class ClickFieldTests : GameTest
         Host.Wait(1f);
     }
 
-    static bool Shown(string name) => GameObject.Find(name) != null;
-
     static void TapOn(GameObject pagu) => Host.Tap(pagu.transform.position.x + 240f, pagu.transform.position.y + 400f);
 
     static string SaveFile() => File.ReadAllText(Application.persistentDataPath + "/main.dat");

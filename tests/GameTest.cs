@@ -46,6 +46,9 @@ public abstract class GameTest : IDisposable
         rerun.Invoke(null, null);
     }
 
+    /// <summary>Whether an object of that name is active in the scene.</summary>
+    protected static bool Shown(string name) => GameObject.Find(name) != null;
+
     /// <summary>Loads a scene with the host's own scene code.</summary>
     protected static void Load(string scene)
     {

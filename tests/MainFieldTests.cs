@@ -19,8 +19,6 @@ public class MainFieldTests : GameTest
         Host.Wait(Frame);
     }
 
-    static bool Shown(string name) => GameObject.Find(name) != null;
-
     static float MarkerY => Camera.main.WorldToScreenPoint(GameObject.Find("DistanceGaugeMarker").transform.position).y;
 
     [Fact]

@@ -19,7 +19,6 @@ public class PagesTests : GameTest
         Host.Wait(0.1f);
     }
 
-    static bool Shown(string name) => GameObject.Find(name) != null;
     static Button Find(string name) => GameObject.Find(name).GetComponent<Button>();
     static string SaveFile => Application.persistentDataPath + "/main.dat";
 
