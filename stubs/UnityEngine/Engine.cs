@@ -213,7 +213,7 @@ namespace UnityEngine
         }
 
         internal static IEnumerable<T> Colliders<T>() where T : Component =>
-            PlayerLoop.components.OfType<T>().Where(c => c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled));
+            PlayerLoop.components.OfType<T>().Where(PlayerLoop.Runs);
 
         internal static bool Holds(Transform t, Vector3 offset, Vector3 size, Vector3 point)
         {

@@ -57,7 +57,7 @@ namespace UnityEngine
             if (holdAwake == 0 && !c.destroyed && c.gameObject.activeInHierarchy && awoken.Add(c)) Call(c, "Awake");
         }
 
-        static bool Runs(Component c) => !c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
+        internal static bool Runs(Component c) => !c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
 
         internal static void Frame()
         {
